@@ -55,7 +55,7 @@ namespace HTTPNamespaceCA
                 userList.Add(builtinUsers);
                 // The right is added after the entry is already in the DACL; it only has to be set
                 // before SetHttpNamespaceAcl reads the descriptor.
-                dacl.Add(AceRights.WrapOnly);
+                dacl.Add(AceRights.GenericExecute);
                 try
                 {
                     nsManager.RemoveHttpHamespaceAcl(url);
@@ -76,6 +76,7 @@ namespace HTTPNamespaceCA
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
+                throw;
             }
         }
         public override void Rollback(IDictionary savedState)

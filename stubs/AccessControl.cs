@@ -16,7 +16,7 @@ namespace HttpNamespaceManager.Lib.AccessControl
 
     public enum AceRights
     {
-        WrapOnly
+        GenericExecute
     }
 
     public class SecurityIdentity
@@ -36,7 +36,7 @@ namespace HttpNamespaceManager.Lib.AccessControl
 
     public class AccessControlEntry
     {
-        // SDDL codes; WrapOnly, the right to listen on a URL, is generic execute.
+        // SDDL codes; GenericExecute is the right to listen.
         static readonly string[] aceTypeCodes = { "A" };
         static readonly string[] aceRightCodes = { "GX" };
         SecurityIdentity identity;
