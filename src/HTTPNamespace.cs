@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.Collections;
@@ -51,8 +50,6 @@ namespace HTTPNamespaceCA
                 AccessControlEntry dacl = new AccessControlEntry(builtinUsers);
                 dacl.AceType = AceType.AccessAllowed;
                 sd.DACL.Add(dacl);
-                List<SecurityIdentity> userList = new List<SecurityIdentity>();
-                userList.Add(builtinUsers);
                 // The right is added after the entry is already in the DACL; it only has to be set
                 // before SetHttpNamespaceAcl reads the descriptor.
                 dacl.Add(AceRights.GenericExecute);
