@@ -47,12 +47,12 @@ namespace HTTPNamespaceCA
                 // Built-in Users are granted access so the service can listen on the address
                 // without running as an administrator.
                 SecurityIdentity builtinUsers = SecurityIdentity.SecurityIdentityFromWellKnownSid(WELL_KNOWN_SID_TYPE.WinBuiltinUsersSid);
-                AccessControlEntry dacl = new AccessControlEntry(builtinUsers);
-                dacl.AceType = AceType.AccessAllowed;
-                sd.DACL.Add(dacl);
+                AccessControlEntry ace = new AccessControlEntry(builtinUsers);
+                ace.AceType = AceType.AccessAllowed;
+                sd.DACL.Add(ace);
                 // The right is added after the entry is already in the DACL; it only has to be set
                 // before SetHttpNamespaceAcl reads the descriptor.
-                dacl.Add(AceRights.GenericExecute);
+                ace.Add(AceRights.GenericExecute);
                 try
                 {
                     nsManager.RemoveHttpHamespaceAcl(url);
